@@ -1,0 +1,336 @@
+using System;
+using System.Web.UI;
+using System.Data;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Collections;
+
+namespace CallCenterWeb.Common
+{
+    /// <summary>
+    /// Summary description for JsonHelper.
+    /// </summary>
+    public class JsonHelper
+    {
+        /// <summary>
+        /// 转json特殊处理
+        /// </summary>
+        /// <param name="aString">要特殊处理的字符串</param>
+        /// <returns></returns>
+        public static string SerializeString(string aString)
+        {
+            StringBuilder json = new StringBuilder();
+            char[] charArray = aString.ToCharArray();
+            for (int i = 0; i < charArray.Length; i++)
+            {
+                char c = charArray[i];
+                if (c == '\'')
+                {
+                    json.Append("\\'");
+                }
+                else if (c == '"')
+                {
+                    json.Append("\\\"");
+                }
+                else if (c == '\\')
+                {
+                    json.Append("\\\\");
+                }
+                else if (c == '\b')
+                {
+                    json.Append("\\b");
+                }
+                else if (c == '\f')
+                {
+                    json.Append("\\f");
+                }
+                else if (c == '\n')
+                {
+                    json.Append("\\n");
+                }
+                else if (c == '\r')
+                {
+                    json.Append("\\r");
+                }
+                else if (c == '\t')
+                {
+                    json.Append("\\t");
+                }
+                else
+                {
+                    json.Append(c);
+                }
+            }
+            return json.ToString();
+        }
+
+        /// <summary>
+        /// 转json特殊处理,并加上前后的引号
+        /// </summary>
+        /// <param name="aString">要特殊处理的字符串</param>
+        /// <returns></returns>
+        public static string SerializeQuoteString(string aString)
+        {
+            return "\"" + SerializeString(aString) + "\"";
+        }
+
+        /// <summary>
+        /// 把DataTable转换成Json对象
+        /// 加上规整json格式[]:适用于js
+        /// 不加[]：适用于.net中的json数据绑定
+        /// </summary>
+        /// <param name="dt">DataTable</param>
+        /// <returns></returns>
+        public static StringBuilder DataTableToJson(DataTable dt)
+        {
+            return DataTableToJson(dt, true);
+        }
+        /// <summary>
+        /// 把DataTable转换成Json对象
+        /// </summary>
+        /// <param name="dt">DataTable</param>
+        /// <param name="dt_dispose">转换后是否释放掉dt</param>
+        /// <returns></returns>
+        public static StringBuilder DataTableToJson(DataTable dt, bool dt_dispose)
+        {
+
+            StringBuilder sbJson = new StringBuilder();
+            string[] _rows = new string[dt.Columns.Count];
+
+            sbJson.Append("[");
+
+            int i = 0;
+            string oTxt = "{{";
+            string _thiceTxt = "";
+            foreach (DataColumn dc in dt.Columns)
+            {
+                _rows[i] = dc.Caption.ToLower().Trim();
+                oTxt += "'" + dc.Caption.ToLower().Trim() + "':";
+                _thiceTxt = dc.DataType.ToString().Trim().ToLower();
+                if (_thiceTxt.IndexOf("int") > 0 || _thiceTxt.IndexOf("deci") > 0 || _thiceTxt.IndexOf("floa") > 0 || _thiceTxt.IndexOf("doub") > 0 || _thiceTxt.IndexOf("bool") > 0)
+                {
+                    oTxt += "{" + i + "}";
+                }
+                else
+                {
+                    oTxt += "'{" + i + "}'";
+                }
+                oTxt += ",";
+                i++;
+            }
+            if (oTxt.EndsWith(",")) oTxt = oTxt.Substring(0, oTxt.Length - 1);
+            oTxt += "}},";
+            i = 0;
+            object[] drv = new object[_rows.Length];
+            foreach (DataRow dr in dt.Rows)
+            {
+                foreach (string str in _rows)
+                {
+                    drv[i] = "" + (SerializeString(dr[_rows[i]].ToString().Trim()));
+
+                    switch (drv[i].ToString())
+                    {
+                        case "True":
+                            drv[i] = "true";
+                            break;
+                        case "False":
+                            drv[i] = "false";
+                            break;
+                        case "":
+                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                            {
+                                drv[i] = "null";
+                            }
+
+                            break;
+                    }
+                    i++;
+                }
+                i = 0;
+                sbJson.Append(string.Format(oTxt, drv));
+            }
+            if (sbJson.ToString().EndsWith(",")) sbJson.Remove(sbJson.Length - 1, 1);
+            if (dt_dispose) dt.Dispose();
+            return sbJson.Append("]");
+        }
+
+        /// <summary>
+        /// 把DataSet转换成Json对象
+        /// 不用重新定义对象
+        /// </summary>
+        /// <param name="ds">DataSet</param>
+        /// <param name="dispose">转换后是否释放掉dt</param>
+        /// <returns></returns>
+        public static StringBuilder DataSetToJson(DataSet ds, bool dispose = true)
+        {
+            StringBuilder json = new StringBuilder();
+            json.Append("[");
+            for (int i = 0; i < ds.Tables.Count; i++)
+            {
+                if (i > 0)
+                    json.Append(",");
+
+                json.Append(DataTableToJson(ds.Tables[i], false));
+
+            }
+            json.Append("]");
+
+            if (dispose) ds.Dispose();
+            return json;
+        }
+
+
+        /// <summary>
+        /// 将json转成stringbuilder格式
+        /// 需要传入的参数 Souce:Json
+        /// </summary>
+        /// <param name="Souce"></param>
+        /// <returns></returns>
+        public static StringBuilder StringToJson(String Souce)
+        {
+            StringBuilder json = new StringBuilder();
+            json.Append("[{");
+            String[] Rows = Souce.Split(',');
+            for (int i = 0; i < Rows.Length; i++)
+            {
+                String[] Row = Rows[i].Split(':');                  //将json拆分
+                json.Append("\"" + Row[0] + "\"");
+                json.Append(":");
+                json.Append("\"" + Row[1] + "\"");
+                if (i != Rows.Length - 1)
+                {
+                    json.Append(",");
+                }
+            }
+            json.Append("}]");
+
+
+            return json;
+        }
+
+        /// <summary>
+        /// 拼带json,用于ajax返回数组
+        /// </summary>
+        /// <param name="JsonStr"></param>
+        /// <returns></returns>
+        public static StringBuilder JsonSplice(string[] JsonStr)
+        {
+            StringBuilder sbJson = new StringBuilder();
+            sbJson.Append("[");
+            for (int i = 0; i < JsonStr.Length; i++)
+            {
+                if (i > 0)
+                    sbJson.Append(",");
+                JsonStr[i] = JsonStr[i].Replace("[[", "[");
+                JsonStr[i] = JsonStr[i].Replace("]]", "]");
+                sbJson.Append(JsonStr[i]);
+            }
+            sbJson.Append("]");
+            return sbJson;
+        }
+
+        /// <summary>
+        /// 拼带json,用于ajax返回数组
+        /// </summary>
+        /// <param name="JsonStr1"></param>
+        /// <param name="JsonStr2"></param>
+        /// <returns></returns>
+        public static StringBuilder JsonSplice(string JsonStr1, string JsonStr2)
+        {
+            string[] key = { JsonStr1, JsonStr2 };
+            return JsonSplice(key);
+        }
+
+        /// <summary>
+        /// 字符串转换为Json格式
+        /// </summary>
+        /// <param name="strJson">字符串</param>
+        /// <returns>json</returns>
+        public static string ToJson(string strJson)
+        {
+            StringBuilder sbJson = new StringBuilder();
+            sbJson.Append("{\"Value\":[");
+            //字符串
+            sbJson.Append("\"");
+            sbJson.Append(strJson.Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\[").Replace("]", "\\]").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            sbJson.Append("\"");
+            sbJson.Append("]}");
+            return sbJson.ToString();
+        }
+
+        /// <summary>
+        /// 字符串数组转换为Json格式
+        /// </summary>
+        /// <param name="aliJson">字符串数组</param>
+        /// <returns>json</returns>
+        public static string ToJson(ArrayList aliJson)
+        {
+            StringBuilder sbJson = new StringBuilder();
+            sbJson.Append("{\"Value\":[");
+            //字符串
+            for (int i = 0; i < aliJson.Count; i++)
+            {
+                sbJson.Append("\"");
+                sbJson.Append(aliJson[i].ToString().Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\[").Replace("]", "\\]").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+                sbJson.Append("\",");
+            }
+            if (aliJson.Count > 0)
+            {
+                sbJson.Remove(sbJson.Length - 1, 1);
+            }
+            sbJson.Append("]}");
+            return sbJson.ToString();
+        }
+
+        /// <summary>
+        /// 将Json格式字符串解析为DataTable
+        /// </summary>
+        /// <param name="strJson">Json字符串</param>
+        /// <returns>转换后的DataTable</returns>
+        public static DataTable JsonToDataTable(string strJson)
+        {
+            Regex regex = new Regex("(?<={)[^:]+(?=:\\[)", RegexOptions.IgnoreCase);
+
+            string strName = regex.Match(strJson).Value;
+            DataTable tb = null;
+            //去除表名
+            strJson = strJson.Substring(strJson.IndexOf("[") + 1);
+            strJson = strJson.Substring(0, strJson.IndexOf("]"));
+
+            //获取数据
+            regex = new Regex("(?<={)[^}]+(?=})");
+            MatchCollection mc = regex.Matches(strJson);
+            for (int i = 0; i < mc.Count; i++)
+            {
+                string strRow = mc[i].Value;
+                string[] strRows = strRow.Split(',');
+
+                //创建表
+                if (tb == null)
+                {
+                    tb = new DataTable();
+                    tb.TableName = strName;
+                    foreach (string str in strRows)
+                    {
+                        DataColumn dc = new DataColumn();
+                        string[] strCell = str.Split(':');
+                        dc.ColumnName = strCell[0];
+                        tb.Columns.Add(dc);
+                    }
+                    tb.AcceptChanges();
+                }
+
+                //增加内容
+                DataRow dr = tb.NewRow();
+                for (int r = 0; r < strRows.Length; r++)
+                {
+                    dr[r] = strRows[r].Split(':')[1].Trim().Replace("，", ",").Replace("：", ":").Replace("\"", "");
+                }
+                tb.Rows.Add(dr);
+                tb.AcceptChanges();
+            }
+
+            return tb;
+        }
+    }
+}
