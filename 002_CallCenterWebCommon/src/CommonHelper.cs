@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using CallCenter.Utility;
 using System.Web;
 using System.Text;
-using CallCenter.Utility.RequestString;
 
 namespace CallCenterWeb.Common
 {
@@ -216,7 +215,7 @@ namespace CallCenterWeb.Common
 
         public static DataSet xmlToTable(String xmlUrl)
         {
-            string str = GetUrlText.GetText(xmlUrl);
+            string str = HttpWebHelper.GetHtmlByHttpWebRequest(xmlUrl);
 
             if (!string.IsNullOrEmpty(str))
             {
