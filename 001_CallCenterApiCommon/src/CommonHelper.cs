@@ -209,6 +209,7 @@ namespace CallCenterApi.Common
         {
             lock (lockobj)
             {
+                File.AppendAllText(HttpContext.Current.Server.MapPath("~/Apilog/" + DateTime.Now.ToString("yyyyMMdd") + ".txt"), Content, Encoding.UTF8);
             }
         }
         //报存缓存，缓存服务

@@ -309,10 +309,10 @@ namespace CallCenterWeb.Common
                 if (ip.IndexOf(";") != -1)
                 {
                     ip = ip.Split(new char[] { ';' })[0];
-                    if (ip.IndexOf(",") != -1)
-                    {
-                        ip = ip.Split(new char[] { ',' })[0];
-                    }
+                }
+                if (ip.IndexOf(",") != -1)
+                {
+                    ip = ip.Split(new char[] { ',' })[0];
                 }
                 ip = ip.Trim();
             }

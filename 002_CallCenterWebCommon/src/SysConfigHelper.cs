@@ -51,6 +51,11 @@ namespace CallCenterWeb.Common
                 //接口
                 ApiDomain = "http://" + xml.GetValue("ApiDomain").ToLower().Replace("http://", "");
                 Keys = xml.GetValue("Keys").Trim();
+                //图片
+                ImgDomain = "http://" + xml.GetValue("ImgDomain").ToLower().Replace("http://", "");
+                ImgUpUrl = xml.GetValue("ImgUpUrl");
+                ImgManageUrl = xml.GetValue("ImgManageUrl");
+                GetImgUrl = xml.GetValue("GetImgUrl");
             }
         }
         #endregion
