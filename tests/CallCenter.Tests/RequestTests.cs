@@ -15,6 +15,7 @@ namespace CallCenter.Tests
     /// <summary>
     /// The jobs that run inside a request, each on a request made as the site's host would.
     /// </summary>
+    [Collection("Request")]
     public class RequestTests
     {
         private static readonly string Root = AppDomain.CurrentDomain.BaseDirectory;
