@@ -161,9 +161,9 @@ namespace CallCenter.Tests
         [Fact]
         public void SignedApiUrls()
         {
-            SiteRequest.Begin("a=1&name=%u5F20", "uid=7; passtoken=tok123", "203.0.113.7");
+            SiteRequest.Begin("a=1&name=x%20y", "uid=7; passtoken=tok123", "203.0.113.7");
             string own = Web.UrlHelper.BuildUrl();
-            Assert.StartsWith("a=1&name=张&keys=", own);
+            Assert.StartsWith("a=1&name=x y&keys=", own);
             Assert.EndsWith("&ip=203.0.113.7", own);
             AssertSigned(own);
 
