@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
-using System.Threading;
 using System.Web;
 using Xunit;
 using CallCenter.Example;
@@ -20,18 +18,7 @@ namespace CallCenter.Tests
 
         public ApiStandIn()
         {
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", 8090).Close();
-                    return;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
+            RequestTests.WaitForPort(8090);
         }
 
         public void Dispose()

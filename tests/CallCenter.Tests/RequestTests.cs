@@ -185,7 +185,7 @@ namespace CallCenter.Tests
             smtp.BeginOutputReadLine();
             try
             {
-                WaitFor(() => { try { new TcpClient("127.0.0.1", 25).Close(); return true; } catch (SocketException) { return false; } });
+                WaitForPort(25);
                 Assert.True(Web.CommonHelper.SendEmail("first@callcenter.example", "Subject one", "body one", "service@callcenter.example", "Service", "service", "pwd", "127.0.0.1"));
                 Web.CommonHelper.SendEmail("second@callcenter.example", "body two", "Service", "service@callcenter.example", "pwd", "127.0.0.1");
                 WaitFor(() => { lock (received) return received.ToString().Contains("second@callcenter.example"); });
@@ -199,6 +199,11 @@ namespace CallCenter.Tests
             {
                 smtp.Kill();
             }
+        }
+
+        public static void WaitForPort(int port)
+        {
+            WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
         }
 
         private static void WaitFor(Func<bool> done)
