@@ -116,7 +116,7 @@ namespace CallCenterApi.Common
                 return false;
             }
             string strSalt = PassToken.Substring(32);
-            if (MD5(Uid + strSalt + "YOUR_LOGIN_SECRET") == PassToken.Substring(0, 32))
+            if (MD5(Uid + strSalt + new SysConfigHelper.SysConfigPara().LoginSecretKey) == PassToken.Substring(0, 32))
             {
                 return true;
             }

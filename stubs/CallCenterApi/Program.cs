@@ -1,7 +1,8 @@
 // Stand-in for the API site's sign-in check, which is not part of this code: it listens at the
 // ApiDomain of SysConfig/Services.config until stopped, and answers /UCenter/CheckUserLogin with
 // result:1 when CallCenterApi.Common.CommonHelper.IsLogin(Uid, Token) holds for the request's Uid
-// and Token (query string or posted form), else result:0. Nothing more.
+// and Token (query string or posted form), else result:0. Nothing more. IsLogin reads the sign-in
+// secret from the site's settings, so the check runs inside a request on this program's folder.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Net;
 using System.Text;
 using System.Web;
 using CallCenter.Utility;
+using CallCenter.Example;
 using CallCenterApi.Common;
 
 namespace CallCenterApi
@@ -34,6 +36,7 @@ namespace CallCenterApi
                     continue;
                 }
                 NameValueCollection query = HttpUtility.ParseQueryString(context.Request.Url.Query);
+                SiteRequest.Begin("");
                 NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
                 bool login = CommonHelper.IsLogin(query["Uid"] ?? form["Uid"], query["Token"] ?? form["Token"]);
                 byte[] answer = Encoding.UTF8.GetBytes(XmlFormatHelper.StringToXml(login ? "result:1" : "result:0"));

@@ -28,6 +28,7 @@ namespace CallCenter.Tests
         [Fact]
         public void ApiLoginTokenCheck()
         {
+            SiteRequest.Begin("");
             Assert.True(Api.CommonHelper.IsLogin("7", Token("7", "salt01")));
             Assert.False(Api.CommonHelper.IsLogin("8", Token("7", "salt01")));
             Assert.False(Api.CommonHelper.IsLogin("7", Token("7", "salt1")));
@@ -37,6 +38,19 @@ namespace CallCenter.Tests
             Assert.True(Api.CommonHelper.IsLogin());
             SiteRequest.Begin("uid=7&PassToken=" + Token("7", "salt02").Replace('a', 'b'));
             Assert.False(Api.CommonHelper.IsLogin());
+
+            string config = Path.Combine(Root, "Content", "Config", "ConfigPara.config");
+            string settings = File.ReadAllText(config);
+            File.WriteAllText(config, settings.Replace("YOUR_LOGIN_SECRET", "site secret"));
+            try
+            {
+                Assert.True(Api.CommonHelper.IsLogin("7", Api.CommonHelper.MD5("7salt01site secret") + "salt01"));
+                Assert.False(Api.CommonHelper.IsLogin("7", Token("7", "salt01")));
+            }
+            finally
+            {
+                File.WriteAllText(config, settings);
+            }
         }
 
         [Fact]
