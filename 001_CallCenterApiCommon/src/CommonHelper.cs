@@ -184,12 +184,14 @@ namespace CallCenterApi.Common
         {
             decimal[] decOdds = new decimal[3];    //返回三个结果：对应的概率位置，倍率，  生成的随机数
             decimal winOdds = 0;   //倍率
-            int index = ranNumber.Next(0, decOddsList.Length);
+            int index;
+            lock (ranNumber) index = ranNumber.Next(0, decOddsList.Length);
             decOdds[0] = index;
             if (decBonus >= decPrice * decOddsList[index])   //如果奖池里的奖金。大于我中奖后的奖金，才会去随机取中奖率
             {
                 int intSoloProba = System.Convert.ToInt32(decPrizeRatioList[index] * 1000);  //扩大一千倍，才能取到中奖率
-                int randomOdds = ranNumber.Next(0, 1000) + 1;    //生成一千内的随机数
+                int randomOdds;
+                lock (ranNumber) randomOdds = ranNumber.Next(0, 1000) + 1;    //生成一千内的随机数
                 decOdds[2] = randomOdds;          //写到日志中去          
                 if (randomOdds <= intSoloProba)
                 {

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 using CallCenterApi.Common;
 
@@ -60,6 +62,10 @@ namespace CallCenter.Tests
             decimal[] poor = CommonHelper.PrizeOdds(10m, 19m, odds, ratios);
             Assert.Equal(0m, poor[1]);
             Assert.Equal(0m, poor[2]);
+
+            // requests draw at the same time: the shared random numbers must stay random
+            Parallel.For(0, 4, t => { for (int i = 0; i < 1500000; i++) CommonHelper.PrizeOdds(10m, 1000m, odds, ratios); });
+            Assert.True(Enumerable.Range(0, 100).Select(i => CommonHelper.PrizeOdds(10m, 1000m, odds, ratios)[2]).Distinct().Count() > 1);
         }
 
         [Fact]
