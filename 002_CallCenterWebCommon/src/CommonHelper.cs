@@ -39,7 +39,8 @@ namespace CallCenterWeb.Common
             }
             cookie.Value = escape(strValue);
             var host = System.Web.HttpContext.Current.Request.Url.Host.Split('.');
-            cookie.Domain = host[host.Length - 2] + "." + host[host.Length - 1];
+            if (host.Length > 1)
+                cookie.Domain = host[host.Length - 2] + "." + host[host.Length - 1];
             if (expires != 0)
                 cookie.Expires = DateTime.Now.AddDays(expires);
             System.Web.HttpContext.Current.Response.AppendCookie(cookie);
@@ -87,6 +88,7 @@ namespace CallCenterWeb.Common
         public static void RemoveCookie(string strName)
         {
             WriteDomainCookie(strName, "", -1);
+            System.Web.HttpContext.Current.Request.Cookies.Remove(strName);
             WriteCookie(strName, "", -1d);
         }
 
@@ -288,6 +290,8 @@ namespace CallCenterWeb.Common
             {
                 ip = Request.ServerVariables["REMOTE_ADDR"];
             }
+            if (ip != null)
+                ip = ip.Split(';')[0].Split(',')[0].Trim();
 
             return ip;
         }

@@ -59,7 +59,7 @@ namespace CallCenter.Tests
             HttpContext context = SiteRequest.Begin("", forwardedFor: "203.0.113.7, 198.51.100.2");
             Assert.Equal("203.0.113.7", Api.CommonHelper.getSourceIP());
             Assert.Equal("203.0.113.7", Web.CommonHelper.GetSourceIP());
-            Assert.Equal("203.0.113.7, 198.51.100.2", Web.CommonHelper.GetSourceIP(context.Request));
+            Assert.Equal("203.0.113.7", Web.CommonHelper.GetSourceIP(context.Request));
 
             context = SiteRequest.Begin("");
             string remote = context.Request.ServerVariables["REMOTE_ADDR"];
@@ -137,9 +137,13 @@ namespace CallCenter.Tests
             Assert.Equal("callcenter.example", context.Response.Cookies["site"].Domain);
 
             Web.CommonHelper.RemoveCookie("uid");
-            HttpCookie removed = context.Response.Cookies["uid"];
-            Assert.Equal("", removed.Value);
-            Assert.True(removed.Expires < DateTime.Now);
+            HttpCookie[] removed = Enumerable.Range(0, context.Response.Cookies.Count).Select(i => context.Response.Cookies[i]).Where(c => c.Name == "uid").ToArray();
+            Assert.Equal(new[] { "callcenter.example", null }, removed.Select(c => c.Domain));
+            Assert.All(removed, c => Assert.True(c.Value == "" && c.Expires < DateTime.Now));
+
+            context = SiteRequest.Begin("", "uid=7", host: "localhost");
+            Web.CommonHelper.RemoveCookie("uid");
+            Assert.Null(context.Response.Cookies["uid"].Domain);
         }
 
         [Fact]
