@@ -26,7 +26,7 @@ namespace CallCenterWeb.Common
                 request.UserAgent = "Mozilla/5.0 (Windows NT 5.2; rv:13.0) Gecko/20100101 Firefox/13.0.1";
                 request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
                 request.Headers.Add("Accept-Language", "zh-cn,zh;q=0.8,en-us;q=0.5,en;q=0.3");
-                request.Headers.Add("Accept-Encoding", "gzip, deflate");
+                request.Headers.Add("Accept-Encoding", "gzip");
                 request.KeepAlive = false;
                 request.Timeout = 5000;
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
@@ -70,13 +70,13 @@ namespace CallCenterWeb.Common
                 request.UserAgent = "Mozilla/5.0 (Windows NT 5.2; rv:13.0) Gecko/20100101 Firefox/13.0.1";
                 request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
                 request.Headers.Add("Accept-Language", "zh-cn,zh;q=0.8,en-us;q=0.5,en;q=0.3");
-                request.Headers.Add("Accept-Encoding", "gzip, deflate");
+                request.Headers.Add("Accept-Encoding", "gzip");
                 request.KeepAlive = false;
                 //设置MIME类别
                 request.ContentType = "application/x-www-form-urlencoded";
                 //获得长度
                 request.Headers.Add("ContentLength", strPostData.Length.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                request.Timeout = 500;
+                request.Timeout = 5000;
                 byte[] reqBodyBytes = System.Text.Encoding.UTF8.GetBytes(strPostData);
                 //获得请求流
                 Stream stream = request.GetRequestStream();

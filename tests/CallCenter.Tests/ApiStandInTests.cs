@@ -2,6 +2,9 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
 using System.Web;
 using Xunit;
 using CallCenter.Example;
@@ -63,6 +66,23 @@ namespace CallCenter.Tests
             Assert.Contains("<result>0</result>", HttpWebHelper.GetHtmlByHttpWebRequest(CheckUrl + "?Uid=8&Token=" + Valid));
             Assert.Contains("<result>1</result>", HttpWebHelper.PostHtmlByHttpWebRequest(CheckUrl, "Uid=7&Token=" + Valid));
             Assert.StartsWith("Error:", HttpWebHelper.GetHtmlByHttpWebRequest("http://127.0.0.1:8090/missing"));
+
+            HttpListener slow = new HttpListener();
+            slow.Prefixes.Add("http://127.0.0.1:8091/");
+            slow.Start();
+            slow.BeginGetContext(r =>
+            {
+                Thread.Sleep(1000);
+                try { slow.EndGetContext(r).Response.Close(Encoding.UTF8.GetBytes("late"), false); } catch (Exception) { }
+            }, null);
+            try
+            {
+                Assert.Equal("late", HttpWebHelper.PostHtmlByHttpWebRequest("http://127.0.0.1:8091/", "a=1"));
+            }
+            finally
+            {
+                slow.Close();
+            }
         }
     }
 }
