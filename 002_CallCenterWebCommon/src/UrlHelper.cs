@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.Web;
 using CallCenter.Utility;
 
@@ -9,12 +10,15 @@ namespace CallCenterWeb.Common
         public static string BuildUrl(bool CheckLogin=false)
         {
             string ParaList = "";
-            string getStr = HttpContext.Current.Request.QueryString + "&" + HttpContext.Current.Request.Form;
+            //参数值保持编码，值中的 +、& 不被当作空格、分隔符
+            NameValueCollection getList = HttpUtility.ParseQueryString("");
+            getList.Add(HttpContext.Current.Request.QueryString);
+            getList.Add(HttpContext.Current.Request.Form);
+            string getStr = "&" + getList;
             getStr = getStr.Replace("&&", "&");
             string View = "";
             if (getStr.Substring(0, 1) != "&") getStr = "&" + getStr;
             if (getStr.Substring(getStr.Length - 1) == "&") getStr = getStr.Substring(0, getStr.Length - 1);
-            getStr = CommonHelper.unescape(getStr);
 
             getStr = getStr.Replace("&nbsp;", "|$|");
             getStr = getStr.Replace("+", " ");
@@ -40,7 +44,7 @@ namespace CallCenterWeb.Common
         {
             ParaList = ParaList.Replace("&&", "&");
             string View = "";
-            if (ParaList.Substring(0, 1) != "&") ParaList = "&" + ParaList;
+            if (!ParaList.StartsWith("&")) ParaList = "&" + ParaList;
             if (ParaList.Substring(ParaList.Length - 1) == "&") ParaList = ParaList.Substring(0, ParaList.Length - 1);
             ParaList = CommonHelper.unescape(ParaList);
 
@@ -66,7 +70,7 @@ namespace CallCenterWeb.Common
             string Key = services.Keys;
 
             ParaList = ParaList + "&keys=" + EncryptAES(EncryptAES(View, Key) + "|URL|" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture), Key) + "&view=" + View + "&ip=" + CommonHelper.GetSourceIP();
-            ParaList = ParaList.Replace("|$|", CommonHelper.unescape("&nbsp;"));
+            ParaList = ParaList.Replace("|$|", System.Web.HttpUtility.UrlEncode("&nbsp;"));
             ParaList = services.ApiDomain + "/" + controller + "?" + ParaList;
             return ParaList;
         }

@@ -179,15 +179,17 @@ namespace CallCenter.Tests
         [Fact]
         public void SignedApiUrls()
         {
-            SiteRequest.Begin("a=1&name=x%20y", "uid=7; passtoken=tok123", "203.0.113.7");
+            SiteRequest.Begin("a=1&name=x%20y&sum=1%2B1%262", "uid=7; passtoken=tok123", "203.0.113.7");
             string own = Web.UrlHelper.BuildUrl();
-            Assert.StartsWith("a=1&name=x y&keys=", own);
+            Assert.StartsWith("a=1&name=x y&sum=", own);
+            Assert.Equal("1+1&2", HttpUtility.ParseQueryString(own)["sum"]);
             Assert.EndsWith("&ip=203.0.113.7", own);
             AssertSigned(own);
 
             string url = Web.UrlHelper.BuildUrl("UCenter/CheckUserLogin", "datatype=xml&x=1");
             Assert.StartsWith("http://127.0.0.1:8090/UCenter/CheckUserLogin?datatype=xml&x=1&uid=7&passtoken=tok123&keys=", url);
             AssertSigned(url.Substring(url.IndexOf('?') + 1));
+            Assert.StartsWith("http://127.0.0.1:8090/UCenter/CheckUserLogin?uid=7&passtoken=tok123&keys=", Web.UrlHelper.BuildUrl("UCenter/CheckUserLogin", ""));
         }
 
         [Fact]
