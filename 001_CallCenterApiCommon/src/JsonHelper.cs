@@ -18,7 +18,7 @@ namespace CallCenterApi.Common
                 {
                     char c = arrays[i];
                     if (c == '\'')
-                        s.Append(@"\'");
+                        s.Append(@"\u0027");
                     else if (c == '"')
                         s.Append("\\\"");
                     else if (c == '\\')
@@ -89,10 +89,12 @@ namespace CallCenterApi.Common
                         switch (objs[i].ToString())
                         {
                             case "True":
-                                objs[i] = "true";
+                                if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                    objs[i] = "true";
                                 break;
                             case "False":
-                                objs[i] = "false";
+                                if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                    objs[i] = "false";
                                 break;
                             case "":
                                 if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
@@ -141,7 +143,7 @@ namespace CallCenterApi.Common
                 string[] strs = Souce.Split(',');
                 for (int i = 0; i < strs.Length; i++)
                 {
-                    string[] side = strs[i].Split(':');
+                    string[] side = strs[i].Split(new char[] { ':' }, 2);
                     sb.Append("\"" + side[0] + "\"");
                     sb.Append(":");
                     sb.Append("\"" + side[1] + "\"");

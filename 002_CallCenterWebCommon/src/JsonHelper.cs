@@ -26,7 +26,7 @@ namespace CallCenterWeb.Common
                 char c = charArray[i];
                 if (c == '\'')
                 {
-                    json.Append("\\'");
+                    json.Append("\\u0027");
                 }
                 else if (c == '"')
                 {
@@ -131,10 +131,12 @@ namespace CallCenterWeb.Common
                     switch (drv[i].ToString())
                     {
                         case "True":
-                            drv[i] = "true";
+                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                drv[i] = "true";
                             break;
                         case "False":
-                            drv[i] = "false";
+                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                drv[i] = "false";
                             break;
                         case "":
                             if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
@@ -193,7 +195,7 @@ namespace CallCenterWeb.Common
             String[] Rows = Souce.Split(',');
             for (int i = 0; i < Rows.Length; i++)
             {
-                String[] Row = Rows[i].Split(':');                  //将json拆分
+                String[] Row = Rows[i].Split(new char[] { ':' }, 2);                  //将json拆分
                 json.Append("\"" + Row[0] + "\"");
                 json.Append(":");
                 json.Append("\"" + Row[1] + "\"");
@@ -252,7 +254,7 @@ namespace CallCenterWeb.Common
             sbJson.Append("{\"Value\":[");
             //字符串
             sbJson.Append("\"");
-            sbJson.Append(strJson.Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\[").Replace("]", "\\]").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            sbJson.Append(strJson.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\u005B").Replace("]", "\\u005D").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
             sbJson.Append("\"");
             sbJson.Append("]}");
             return sbJson.ToString();
@@ -271,7 +273,7 @@ namespace CallCenterWeb.Common
             for (int i = 0; i < aliJson.Count; i++)
             {
                 sbJson.Append("\"");
-                sbJson.Append(aliJson[i].ToString().Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\[").Replace("]", "\\]").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+                sbJson.Append(aliJson[i].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "").Replace("\n", "").Replace("\r", "").Replace("[", "\\u005B").Replace("]", "\\u005D").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
                 sbJson.Append("\",");
             }
             if (aliJson.Count > 0)
@@ -314,7 +316,7 @@ namespace CallCenterWeb.Common
                     {
                         DataColumn dc = new DataColumn();
                         string[] strCell = str.Split(':');
-                        dc.ColumnName = strCell[0];
+                        dc.ColumnName = strCell[0].Trim().Replace("\"", "");
                         tb.Columns.Add(dc);
                     }
                     tb.AcceptChanges();

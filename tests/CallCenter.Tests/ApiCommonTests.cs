@@ -90,7 +90,7 @@ namespace CallCenter.Tests
         [Fact]
         public void JsonText()
         {
-            Assert.Equal("\"it\\'s \\\"x\\\"\\n\"", JsonHelper.SerializeQuoteString("it's \"x\"\n"));
+            Assert.Equal("\"it\\u0027s \\\"x\\\"\\n\"", JsonHelper.SerializeQuoteString("it's \"x\"\n"));
             Assert.Equal("[{\"id\":1,\"name\":\"a\\\"b\"},{\"id\":null,\"name\":\"c\"}]", JsonHelper.DataTableToJson(Users()).ToString());
             DataSet ds = new DataSet();
             ds.Tables.Add(Users());

@@ -71,14 +71,14 @@ namespace CallCenter.Tests
             dt.Columns.Add("ID", typeof(int));
             dt.Columns.Add("Name", typeof(string));
             dt.Rows.Add(1, "it's");
-            Assert.Equal("[{'id':1,'name':'it\\'s'}]", JsonHelper.DataTableToJson(dt, false).ToString());
+            Assert.Equal("[{'id':1,'name':'it\\u0027s'}]", JsonHelper.DataTableToJson(dt, false).ToString());
             DataSet ds = new DataSet();
             ds.Tables.Add(dt);
-            Assert.Equal("[[{'id':1,'name':'it\\'s'}]]", JsonHelper.DataSetToJson(ds).ToString());
+            Assert.Equal("[[{'id':1,'name':'it\\u0027s'}]]", JsonHelper.DataSetToJson(ds).ToString());
             Assert.Equal("\"a\\\\b\\t\"", JsonHelper.SerializeQuoteString("a\\b\t"));
             Assert.Equal("[{\"result\":\"1\"}]", JsonHelper.StringToJson("result:1").ToString());
             Assert.Equal("[[{\"a\":1}],[{\"b\":2}]]", JsonHelper.JsonSplice("[[{\"a\":1}]]", "[{\"b\":2}]").ToString());
-            Assert.Equal("{\"Value\":[\"a\\\"b\\[1\\]&lt;&amp;\"]}", JsonHelper.ToJson("a\"b[1]<&\r\n"));
+            Assert.Equal("{\"Value\":[\"a\\\"b\\u005B1\\u005D&lt;&amp;\"]}", JsonHelper.ToJson("a\"b[1]<&\r\n"));
             Assert.Equal("{\"Value\":[\"x\",\"y\"]}", JsonHelper.ToJson(new ArrayList { "x", "y" }));
             Assert.Equal("{\"Value\":[]}", JsonHelper.ToJson(new ArrayList()));
 
