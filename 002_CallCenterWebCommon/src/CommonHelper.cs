@@ -170,6 +170,11 @@ namespace CallCenterWeb.Common
             {
                 return false;
             }
+            finally
+            {
+                me.Dispose();
+                sc.Dispose();
+            }
 
         }
 
@@ -422,7 +427,15 @@ namespace CallCenterWeb.Common
             client.Credentials = new System.Net.NetworkCredential(addressor, password);
             client.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
 
-            client.Send(mail);
+            try
+            {
+                client.Send(mail);
+            }
+            finally
+            {
+                mail.Dispose();
+                client.Dispose();
+            }
         }
         /// <summary>时间戳转为C#格式时间
         /// </summary>

@@ -128,6 +128,7 @@ namespace CallCenterWeb.Common
                 Rectangle rectangle1 = new Rectangle(Convert.ToInt32((thumbWidth - originalWidth) / 2), 0, originalWidth, originalHeight);
                 graphics.DrawImage(image, rectangle1, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
             }
+            graphics.Dispose();
             bitmap.Save(newImage);
             bitmap.Dispose();
             image.Dispose();
