@@ -221,7 +221,7 @@ namespace CallCenter.Tests
             }
         }
 
-        public static void WaitForPort(int port)
+        internal static void WaitForPort(int port)
         {
             WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
         }
