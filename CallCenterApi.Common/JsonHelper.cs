@@ -56,20 +56,20 @@ namespace CallCenterApi.Common
             {
                 StringBuilder tableString = new StringBuilder();
                 tableString.Append("[");
-                string[] Clo_Name = new string[dt.Columns.Count];
+                string[] columnNames = new string[dt.Columns.Count];
                 int i = 0;
                 //拼字段
                 string format_str = "{{";//拼字段列表, JSON字段
-                string data_str = "";
+                string typeName = "";
                 foreach (System.Data.DataColumn dc in dt.Columns)//字段
                 {
-                    if (IsToLower) Clo_Name[i] = dc.Caption.ToLower().Trim();
-                    else Clo_Name[i] = dc.Caption.Trim();
+                    if (IsToLower) columnNames[i] = dc.Caption.ToLower().Trim();
+                    else columnNames[i] = dc.Caption.Trim();
                     if (IsToLower) format_str += "\"" + dc.Caption.ToLower().Trim() + "\":";
                     else format_str += "\"" + dc.Caption.Trim() + "\":";
 
-                    data_str = dc.DataType.ToString().Trim().ToLower();
-                    if (data_str.IndexOf("int") > 0 || data_str.IndexOf("deci") > 0 || data_str.IndexOf("floa") > 0 || data_str.IndexOf("doub") > 0 || data_str.IndexOf("bool") > 0)
+                    typeName = dc.DataType.ToString().Trim().ToLower();
+                    if (typeName.IndexOf("int") > 0 || typeName.IndexOf("deci") > 0 || typeName.IndexOf("floa") > 0 || typeName.IndexOf("doub") > 0 || typeName.IndexOf("bool") > 0)
                         format_str += "{" + i + "}";
                     else
                         format_str += "\"{" + i + "}\"";
@@ -80,24 +80,24 @@ namespace CallCenterApi.Common
                 format_str += "}},";
                 //处理每一行  
                 i = 0;
-                object[] objs = new object[Clo_Name.Length];
+                object[] objs = new object[columnNames.Length];
                 foreach (System.Data.DataRow dr in dt.Rows)//数据行
                 {
-                    foreach (string _item in Clo_Name)
+                    foreach (string columnName in columnNames)
                     {
-                        objs[i] = SerializeString(dr[Clo_Name[i]].ToString().Trim());
+                        objs[i] = SerializeString(dr[columnNames[i]].ToString().Trim());
                         switch (objs[i].ToString())
                         {
                             case "True":
-                                if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
                                     objs[i] = "true";
                                 break;
                             case "False":
-                                if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
                                     objs[i] = "false";
                                 break;
                             case "":
-                                if (dt.Columns[_item].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
                                 {
                                     objs[i] = "null";
                                 }

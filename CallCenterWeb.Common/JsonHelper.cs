@@ -95,53 +95,53 @@ namespace CallCenterWeb.Common
         {
 
             StringBuilder sbJson = new StringBuilder();
-            string[] _rows = new string[dt.Columns.Count];
+            string[] columnNames = new string[dt.Columns.Count];
 
             sbJson.Append("[");
 
             int i = 0;
-            string oTxt = "{{";
-            string _thiceTxt = "";
+            string format = "{{";
+            string typeName = "";
             foreach (DataColumn dc in dt.Columns)
             {
-                _rows[i] = dc.Caption.ToLower().Trim();
-                oTxt += "'" + dc.Caption.ToLower().Trim() + "':";
-                _thiceTxt = dc.DataType.ToString().Trim().ToLower();
-                if (_thiceTxt.IndexOf("int") > 0 || _thiceTxt.IndexOf("deci") > 0 || _thiceTxt.IndexOf("floa") > 0 || _thiceTxt.IndexOf("doub") > 0 || _thiceTxt.IndexOf("bool") > 0)
+                columnNames[i] = dc.Caption.ToLower().Trim();
+                format += "'" + dc.Caption.ToLower().Trim() + "':";
+                typeName = dc.DataType.ToString().Trim().ToLower();
+                if (typeName.IndexOf("int") > 0 || typeName.IndexOf("deci") > 0 || typeName.IndexOf("floa") > 0 || typeName.IndexOf("doub") > 0 || typeName.IndexOf("bool") > 0)
                 {
-                    oTxt += "{" + i + "}";
+                    format += "{" + i + "}";
                 }
                 else
                 {
-                    oTxt += "'{" + i + "}'";
+                    format += "'{" + i + "}'";
                 }
-                oTxt += ",";
+                format += ",";
                 i++;
             }
-            if (oTxt.EndsWith(",")) oTxt = oTxt.Substring(0, oTxt.Length - 1);
-            oTxt += "}},";
+            if (format.EndsWith(",")) format = format.Substring(0, format.Length - 1);
+            format += "}},";
             i = 0;
-            object[] drv = new object[_rows.Length];
+            object[] values = new object[columnNames.Length];
             foreach (DataRow dr in dt.Rows)
             {
-                foreach (string str in _rows)
+                foreach (string columnName in columnNames)
                 {
-                    drv[i] = "" + (SerializeString(dr[_rows[i]].ToString().Trim()));
+                    values[i] = SerializeString(dr[columnNames[i]].ToString().Trim());
 
-                    switch (drv[i].ToString())
+                    switch (values[i].ToString())
                     {
                         case "True":
-                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
-                                drv[i] = "true";
+                            if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                values[i] = "true";
                             break;
                         case "False":
-                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
-                                drv[i] = "false";
+                            if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                                values[i] = "false";
                             break;
                         case "":
-                            if (dt.Columns[str].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
+                            if (dt.Columns[columnName].DataType.ToString().Trim().ToLower().IndexOf("string") == -1)
                             {
-                                drv[i] = "null";
+                                values[i] = "null";
                             }
 
                             break;
@@ -149,7 +149,7 @@ namespace CallCenterWeb.Common
                     i++;
                 }
                 i = 0;
-                sbJson.Append(string.Format(oTxt, drv));
+                sbJson.Append(string.Format(format, values));
             }
             if (sbJson.ToString().EndsWith(",")) sbJson.Remove(sbJson.Length - 1, 1);
             if (dt_dispose) dt.Dispose();
@@ -192,14 +192,14 @@ namespace CallCenterWeb.Common
         {
             StringBuilder json = new StringBuilder();
             json.Append("[{");
-            String[] Rows = Souce.Split(',');
-            for (int i = 0; i < Rows.Length; i++)
+            String[] pairs = Souce.Split(',');
+            for (int i = 0; i < pairs.Length; i++)
             {
-                String[] Row = Rows[i].Split(new char[] { ':' }, 2);                  //将json拆分
-                json.Append("\"" + Row[0] + "\"");
+                String[] pair = pairs[i].Split(new char[] { ':' }, 2);                  //将json拆分
+                json.Append("\"" + pair[0] + "\"");
                 json.Append(":");
-                json.Append("\"" + Row[1] + "\"");
-                if (i != Rows.Length - 1)
+                json.Append("\"" + pair[1] + "\"");
+                if (i != pairs.Length - 1)
                 {
                     json.Append(",");
                 }
