@@ -146,24 +146,24 @@ namespace CallCenterWeb.Common
 
         #region SendEmail
 
-        public static bool SendEmail(string strTo, string strSubject, string strBody, string strForm, string strDisplayName, string strUserName, string strPwd, string strServer)
+        public static bool SendEmail(string strTo, string strSubject, string strBody, string strFrom, string strDisplayName, string strUserName, string strPwd, string strServer)
         {
-            MailMessage me = new MailMessage();
+            MailMessage mail = new MailMessage();
 
-            me.From = new MailAddress(strForm, strDisplayName, System.Text.Encoding.UTF8);
-            me.To.Add(new MailAddress(strTo, strTo.Substring(0, strTo.IndexOf("@")), System.Text.Encoding.UTF8));
-            me.Subject = strSubject;
-            me.Body = strBody;
-            me.IsBodyHtml = true;//是否支持HTML
-            me.BodyEncoding = System.Text.Encoding.UTF8;
+            mail.From = new MailAddress(strFrom, strDisplayName, System.Text.Encoding.UTF8);
+            mail.To.Add(new MailAddress(strTo, strTo.Substring(0, strTo.IndexOf("@")), System.Text.Encoding.UTF8));
+            mail.Subject = strSubject;
+            mail.Body = strBody;
+            mail.IsBodyHtml = true;//是否支持HTML
+            mail.BodyEncoding = System.Text.Encoding.UTF8;
 
-            SmtpClient sc = new SmtpClient();
-            sc.Credentials = new System.Net.NetworkCredential(strUserName, strPwd);
+            SmtpClient client = new SmtpClient();
+            client.Credentials = new System.Net.NetworkCredential(strUserName, strPwd);
 
-            sc.Host = strServer;
+            client.Host = strServer;
             try
             {
-                sc.Send(me);
+                client.Send(mail);
                 return true;
             }
             catch
@@ -172,8 +172,8 @@ namespace CallCenterWeb.Common
             }
             finally
             {
-                me.Dispose();
-                sc.Dispose();
+                mail.Dispose();
+                client.Dispose();
             }
 
         }
@@ -380,7 +380,7 @@ namespace CallCenterWeb.Common
                 passtoken = GetCookie("passtoken");  //用户唯一密钥
             string paramsKeys = "datatype=xml&Uid=" + EncodeLoginParam(uid) + "&Token=" + EncodeLoginParam(passtoken);
 
-            bool isredirect = false;
+            bool islogin = false;
 
             string urlKeys = UrlHelper.BuildUrl("UCenter/CheckUserLogin", paramsKeys);
 
@@ -389,10 +389,10 @@ namespace CallCenterWeb.Common
             {
                 if (dsKeys.Tables[0].Rows[0][0].ToString() == "1")
                 {
-                    isredirect = true;
+                    islogin = true;
                 }
             }
-            return isredirect;
+            return islogin;
         }
 
         /// <summary>

@@ -86,17 +86,17 @@ namespace CallCenterWeb.Common
 
                 //取得一个流，并且将代码转化成UTF8编码的形式返回
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream stream2 = null;
+                Stream responseStream = null;
                 if (response.ContentEncoding == "gzip")
                 {
                     System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
-                    stream2 = gzip;
+                    responseStream = gzip;
                 }
                 else
                 {
-                    stream2 = response.GetResponseStream();
+                    responseStream = response.GetResponseStream();
                 }
-                string strPageCode = new StreamReader(stream2, Encoding.UTF8).ReadToEnd();
+                string strPageCode = new StreamReader(responseStream, Encoding.UTF8).ReadToEnd();
                 response.Close();
                
                 return strPageCode;

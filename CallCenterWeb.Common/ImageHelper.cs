@@ -120,13 +120,13 @@ namespace CallCenterWeb.Common
 
             if (originalWidth > thumbWidth)
             {
-                Rectangle rectangle1 = new Rectangle(0, 0, thumbWidth, thumbHeight);
-                graphics.DrawImage(image, rectangle1, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
+                Rectangle rectangle = new Rectangle(0, 0, thumbWidth, thumbHeight);
+                graphics.DrawImage(image, rectangle, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
             }
             else
             {
-                Rectangle rectangle1 = new Rectangle(Convert.ToInt32((thumbWidth - originalWidth) / 2), 0, originalWidth, originalHeight);
-                graphics.DrawImage(image, rectangle1, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
+                Rectangle rectangle = new Rectangle(Convert.ToInt32((thumbWidth - originalWidth) / 2), 0, originalWidth, originalHeight);
+                graphics.DrawImage(image, rectangle, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
             }
             graphics.Dispose();
             bitmap.Save(newImage);
