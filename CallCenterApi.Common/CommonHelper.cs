@@ -300,12 +300,10 @@ namespace CallCenterApi.Common
         /// <returns></returns>
         public static DateTime GetStringTime(string Str)
         {
-            string S = Str;
             DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-            long lTime = long.Parse(S + "0000000");
+            long lTime = long.Parse(Str + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            DateTime B = startTime.Add(toNow);
-            return B;
+            return startTime.Add(toNow);
         }
 
         #endregion

@@ -443,11 +443,10 @@ namespace CallCenterWeb.Common
         /// <returns></returns>
         public static DateTime GetStringTime(string Str)
         {
-            string timeStamp = Str;
-            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); long lTime = long.Parse(timeStamp + "0000000");
+            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            long lTime = long.Parse(Str + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            DateTime dtResult = dtStart.Add(toNow);
-            return dtResult;
+            return dtStart.Add(toNow);
         }
         /// <summary>时间转换为时间戳
         /// </summary>

@@ -35,8 +35,7 @@ namespace CallCenterWeb.Common
                 Stream stream = null;
                 if(response.ContentEncoding=="gzip")
                 {
-                    System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
-                    stream = gzip;
+                    stream = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
                 }
                 else
                 {
@@ -89,8 +88,7 @@ namespace CallCenterWeb.Common
                 Stream responseStream = null;
                 if (response.ContentEncoding == "gzip")
                 {
-                    System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
-                    responseStream = gzip;
+                    responseStream = new System.IO.Compression.GZipStream(response.GetResponseStream(), System.IO.Compression.CompressionMode.Decompress);
                 }
                 else
                 {

@@ -18,9 +18,8 @@ namespace CallCenterWeb.Common
         /// <param name="intHeight"></param>
         public void SmallPic(string strOldPic, string strNewPic, int intHeight)
         {
-            int intNewHeight = intHeight;
             Bitmap bit = new Bitmap(strOldPic);
-            int intNewWidth = bit.Width * intNewHeight / bit.Height;
+            int intNewWidth = bit.Width * intHeight / bit.Height;
             Bitmap thumb = new Bitmap(bit, intNewWidth, intHeight);
             try
             {
@@ -93,9 +92,8 @@ namespace CallCenterWeb.Common
         /// <param name="thumbWidth"></param>
         public void CreateThumb(string filename, int thumbWidth)
         {
-            string sourceImage = filename;
             string newImage = filename + ".thumb.jpg";
-            Image image = Image.FromFile(sourceImage);
+            Image image = Image.FromFile(filename);
 
             int originalWidth = image.Width;
             int originalHeight = image.Height;
@@ -125,7 +123,7 @@ namespace CallCenterWeb.Common
             }
             else
             {
-                Rectangle rectangle = new Rectangle(Convert.ToInt32((thumbWidth - originalWidth) / 2), 0, originalWidth, originalHeight);
+                Rectangle rectangle = new Rectangle((thumbWidth - originalWidth) / 2, 0, originalWidth, originalHeight);
                 graphics.DrawImage(image, rectangle, 0, 0, originalWidth, originalHeight, GraphicsUnit.Pixel);
             }
             graphics.Dispose();
