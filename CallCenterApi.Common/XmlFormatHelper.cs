@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Data;
 using System.Xml;
-using CallCenterApi.Common;
 using System.Xml.Serialization;
 
 namespace CallCenterApi.Common
