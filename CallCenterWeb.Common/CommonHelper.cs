@@ -305,28 +305,7 @@ namespace CallCenterWeb.Common
 
         public static string GetSourceIP()
         {
-            string ip = System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
-            if (string.IsNullOrEmpty(ip))
-            {
-                ip = System.Web.HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
-            }
-
-
-
-            if (ip != null)
-            {
-                if (ip.IndexOf(";") != -1)
-                {
-                    ip = ip.Split(new char[] { ';' })[0];
-                }
-                if (ip.IndexOf(",") != -1)
-                {
-                    ip = ip.Split(new char[] { ',' })[0];
-                }
-                ip = ip.Trim();
-            }
-            return ip;
-
+            return GetSourceIP(System.Web.HttpContext.Current.Request);
         }
 
 
